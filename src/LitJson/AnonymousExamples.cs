@@ -1,0 +1,11 @@
+namespace LitJson
+{
+	/// <summary>
+	/// Non-generic forms are internal and untyped; the public generic ones take typed input.
+	/// </summary>
+	internal delegate void ExporterFunc (object obj, JsonWriter writer);
+	public delegate void ExporterFunc<T> (T obj, JsonWriter writer);
+
+	internal delegate object ImporterFunc (object input);
+	public delegate TValue ImporterFunc<TJson,TValue> (TJson input);
+}

@@ -1,0 +1,45 @@
+using System.Collections;
+
+using LitJson;
+
+/// <summary>
+/// Play request, built from fields or from the launch JSON.
+/// </summary>
+public class VideoPlayEventArgs : CustomEventArgs
+{
+    public const string EventNames = "Play";
+
+    public VideoPlayEventArgs(string videoName, string path, int startTime, bool isOnline, bool isPanorama) : base(EventNames)
+    {
+        VideoName = videoName;
+        Path = path;
+        StartTime = startTime;
+        IsOnline = isOnline;
+        IsPanorama = isPanorama;
+    }
+
+    /// <summary>
+    /// All seven keys must be present and parse, or this throws; the language key holds the enum's
+    /// integer value.
+    /// </summary>
+    public VideoPlayEventArgs(string json) : base(EventNames)
+    {
+        JsonData jd = JsonMapper.ToObject(json);
+        IDictionary dic = jd as IDictionary;
+        Path = dic["key_video_url"].ToString();
+        VideoName = dic["key_video_name"].ToString();
+        StartTime = int.Parse(dic["key_video_position"].ToString());
+        IsOnline = bool.Parse(dic["key_video_online"].ToString());
+        IsPanorama = bool.Parse(dic["key_video_ispanorama"].ToString());
+        IsOutsideLaunch = bool.Parse (dic ["key_isoutside"].ToString());
+        Language = (Languages)(int.Parse(dic["key_language"].ToString()));
+    }
+
+    public string VideoName { get; private set; }
+    public string Path { get; private set; }
+    public int StartTime { get; private set; }
+    public bool IsOnline { get; private set; }
+    public bool IsPanorama { get; private set; }
+    public bool IsOutsideLaunch { get; set; }
+    public Languages Language { get; set; }
+}
