@@ -27,7 +27,7 @@ public class AudioManager : MonoBehaviour
 
     public void Play(AudioType audioType)
     {
-        
+        StartCoroutine(DelayPlay(audioType));
     }
 
     private IEnumerator DelayPlay(AudioType audioType)

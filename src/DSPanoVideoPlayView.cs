@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
 using DG.Tweening;
-using ArabicSupport;
 
 /// <summary>
 /// Playback view whose control panel follows head pitch: looking down brings it up and looking away

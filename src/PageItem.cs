@@ -77,17 +77,20 @@ public class PageItem : OperatableItem
 
         if (Texture)
         {
+            _playScaleAnimation = true;
         }
     }
 
     public override void LostFocus()
     {
         base.LostFocus();
+        _playScaleAnimation = Texture != null;
     }
 
 
     public void ShowMask(bool show)
     {
+        Mask.enabled = show;
     }
 
     private void ResetUi()

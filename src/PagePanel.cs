@@ -1,4 +1,3 @@
-using ArabicSupport;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class UiInputTests
+{
+    private class Recorder : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    {
+        public readonly List<string> Events = new List<string>();
+        public void OnPointerEnter(PointerEventData data) { Events.Add("enter"); }
+        public void OnPointerExit(PointerEventData data) { Events.Add("exit"); }
+        public void OnPointerDown(PointerEventData data) { Events.Add("down"); }
+        public void OnPointerUp(PointerEventData data) { Events.Add("up"); }
+        public void OnPointerClick(PointerEventData data) { Events.Add("click"); }
+    }
+
+    [Fact]
+    public void CursorInputModuleClicksTheGazedObjectAfterDwelling()
+    {
+        Engine.Reset();
+        var system = new GameObject("EventSystem");
+        system.AddComponent<EventSystem>();
+        CursorInputModule cursor = system.AddComponent<CursorInputModule>();
+        Recorder target = new GameObject("Target").AddComponent<Recorder>();
+
+        EventSystem.Gaze = target.gameObject;
+        Engine.Run(1.4f);
+        Assert.Equal(new[] { "enter" }, target.Events);
+        Assert.True(cursor.IsPointerOverGameObject(0));
+
+        Engine.Run(0.2f);
+        Assert.Equal(new[] { "enter", "click" }, target.Events);
+
+        EventSystem.Gaze = null;
+        Engine.Run(2f);
+        Assert.Equal(new[] { "enter", "click", "exit" }, target.Events);
+        Assert.False(cursor.IsPointerOverGameObject(0));
+    }
+
+    [Fact]
+    public void JoystickKey4ReachesInputManagerAsBack()
+    {
+        Engine.Reset();
+        var go = new GameObject("JoystickController");
+        JoystickController joystick = go.AddComponent<JoystickController>();
+        InputManager input = new GameObject("InputManager").AddComponent<InputManager>();
+        input.JoystickController = joystick;
+        var keys = new List<InputKey>();
+        input.ButtonUpAction += keys.Add;
+        Engine.Step();
+
+        // The host sends the button by name; the key code is the part after the last '/'.
+        go.SendMessage("OnButtonUp", "joystick/button/4");
+
+        Assert.Equal(new[] { InputKey.Back }, keys);
+    }
+
+    [Fact]
+    public void StandaloneInputModuleTapsReachButtonsOnlyWhileEnabled()
+    {
+        Engine.Reset();
+        var system = new GameObject("EventSystem");
+        system.AddComponent<EventSystem>();
+        StandaloneInputModule module = system.AddComponent<StandaloneInputModule>();
+        Button button = new GameObject("Button").AddComponent<Button>();
+        int clicks = 0;
+        button.onClick.AddListener(() => clicks++);
+        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
+
+        EventSystem.Tap(button.gameObject);
+        EventSystem.Tap(recorder.gameObject);
+        Engine.Step();
+        Assert.Equal(1, clicks);
+        Assert.Equal(new[] { "enter", "down", "up", "click", "exit" }, recorder.Events);
+
+        module.enabled = false;
+        EventSystem.Tap(button.gameObject);
+        Engine.Step();
+        module.enabled = true;
+        Engine.Step();
+        Assert.Equal(1, clicks);
+
+        EventSystem.Tap(button.gameObject);
+        Engine.Step();
+        Assert.Equal(2, clicks);
+    }
+}
