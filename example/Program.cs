@@ -37,9 +37,13 @@ public static class Program
         SceneManager.LoadScene(args[0]);
         for (string line; (line = Console.ReadLine()) != null;)
         {
-            if (line.Trim().Length > 0)
+            try
             {
                 Do(line.Trim());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("start: " + e.Message);
             }
         }
         if (!Engine.RunUntil(() => UnityIntentData.WentBack, TimeCap))
@@ -56,10 +60,8 @@ public static class Program
         return 0;
     }
 
-    /// <summary>
-    /// The app runs in its StreamingAssets folder, so the bare file names the demo plays (and looks
-    /// for side subtitles beside) are found there.
-    /// </summary>
+    // The app runs in its StreamingAssets folder, so the bare file names the demo plays (and looks
+    // for side subtitles beside) are found there.
     public static void EnterStreamingAssets()
     {
         Directory.SetCurrentDirectory(Directory.CreateDirectory(Application.streamingAssetsPath).FullName);
@@ -67,6 +69,10 @@ public static class Program
 
     public static void Do(string line)
     {
+        if (line.Length == 0)
+        {
+            return;
+        }
         Console.WriteLine("> " + line);
         string[] words = line.Split(' ', 2);
         string arg = words.Length > 1 ? words[1] : "";
@@ -128,9 +134,7 @@ public static class Program
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>
-    /// An active object by path; with hidden, also an inactive one under an active root object.
-    /// </summary>
+    // An active object by path; with hidden, also an inactive one under an active root object.
     private static GameObject Find(string path, bool hidden = false)
     {
         GameObject go = GameObject.Find(path);
@@ -147,9 +151,7 @@ public static class Program
         return go;
     }
 
-    /// <summary>
-    /// A finger drag on the progress bar: down, the value moves with the finger, up.
-    /// </summary>
+    // A finger drag on the progress bar: down, the value moves with the finger, up.
     private static void Slide(GameObject go, float value)
     {
         var data = new PointerEventData(EventSystem.current) { pointerPress = go };
@@ -161,10 +163,8 @@ public static class Program
         Engine.Step();
     }
 
-    /// <summary>
-    /// The user looks at target: in the headset the head turns to face it (a hidden VR panel shows
-    /// when the head points at it), and the gaze is on it.
-    /// </summary>
+    // The user looks at target: in the headset the head turns to face it (a hidden VR panel shows
+    // when the head points at it), and the gaze is on it.
     private static void Look(GameObject target)
     {
         EventSystem.Gaze = target;
@@ -178,9 +178,7 @@ public static class Program
         Engine.Step();
     }
 
-    /// <summary>
-    /// One finger down at the screen centre, moved by delta over 10 frames, then lifted.
-    /// </summary>
+    // One finger down at the screen centre, moved by delta over 10 frames, then lifted.
     private static void Drag(Vector2 delta)
     {
         var finger = new LeanFinger { ScreenPosition = new Vector2(Screen.width / 2, Screen.height / 2) };

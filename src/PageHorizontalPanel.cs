@@ -134,6 +134,7 @@ public class PageHorizontalPanel : PagePanel
         Debug.Log("OnTweenFinished TweenPos" + TweenPos);
 
         _isAnimating = false;
+        base.OnTweenFinished();
     }
 
     protected override float GetInitialPosition()

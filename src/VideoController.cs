@@ -139,7 +139,7 @@ public class VideoController : ControllerBase
     {
         // Cleared first so this end runs at most once for this sub controller.
         _videoSubController.EndCallback = null;
-        GameObject.Destroy(_videoSubController);
+        GameObject.DestroyImmediate(_videoSubController);
         _videoSubController = null;
         _screenSubController.HideScreen();
         _currentPlayView.Hide();

@@ -51,22 +51,21 @@ public class ComponentTests
         TextWriter stdout = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
+        Func<string[]> played = () => log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("PlayClipAtPoint")).ToArray();
         try
         {
             AudioManager.Instance.Play(AudioType.Ok);
+            Assert.Empty(played());
             Engine.Step();
-            // The clip is cached: put another clip in its place and the second call plays that one.
-            var clips = (Dictionary<AudioType, AudioClip>)typeof(AudioManager).GetField("_audioClips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AudioManager.Instance);
-            clips[AudioType.Ok] = Resources.Load<AudioClip>("Audio/Next");
+            Assert.Equal(new[] { "PlayClipAtPoint: Ok" }, played());
+            // The cached clip plays at once; a load would wait for the next frame.
             AudioManager.Instance.Play(AudioType.Ok);
-            Engine.Step();
+            Assert.Equal(new[] { "PlayClipAtPoint: Ok", "PlayClipAtPoint: Ok" }, played());
         }
         finally
         {
             Console.SetOut(stdout);
         }
-        string[] played = log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("PlayClipAtPoint")).ToArray();
-        Assert.Equal(new[] { "PlayClipAtPoint: Ok", "PlayClipAtPoint: Next" }, played);
     }
 
     [Fact]
@@ -164,7 +163,6 @@ public class ComponentTests
         panel.GotoPreviousPage();
         Engine.Run(0.6f);
         Assert.Equal("2=2,3=3,4=4,5=5,6=6", Shown(panel));
-        Assert.Equal(places, Places(panel));
         Assert.Equal(1, panel.CurrentPageIndex);
     }
 

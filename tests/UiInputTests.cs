@@ -9,11 +9,11 @@ public class UiInputTests
     private class Recorder : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
         public readonly List<string> Events = new List<string>();
-        public void OnPointerEnter(PointerEventData data) { Events.Add("enter"); }
-        public void OnPointerExit(PointerEventData data) { Events.Add("exit"); }
-        public void OnPointerDown(PointerEventData data) { Events.Add("down"); }
-        public void OnPointerUp(PointerEventData data) { Events.Add("up"); }
-        public void OnPointerClick(PointerEventData data) { Events.Add("click"); }
+        public void OnPointerEnter(PointerEventData data) => Events.Add("enter");
+        public void OnPointerExit(PointerEventData data) => Events.Add("exit");
+        public void OnPointerDown(PointerEventData data) => Events.Add("down");
+        public void OnPointerUp(PointerEventData data) => Events.Add("up");
+        public void OnPointerClick(PointerEventData data) => Events.Add("click");
     }
 
     [Fact]

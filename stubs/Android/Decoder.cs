@@ -205,7 +205,7 @@ namespace com.storm.smart.play.call
             {
                 return;
             }
-            _position = Math.Min(_position + Time.deltaTime * 1000.0, Buffered());
+            _position = Math.Max(_position, Math.Min(_position + Time.deltaTime * 1000.0, Buffered()));
             if (_p2p && _header.Duration > 0)
             {
                 com.storm.smart.core.P2PProxy.Served = (long)(_fileLength * _position / _header.Duration);

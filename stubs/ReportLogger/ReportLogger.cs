@@ -42,7 +42,8 @@ namespace StandIns
             _listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
             _listener.Start();
             HttpListener listener = _listener;
-            Task.Run(() => Serve(listener));
+            // A thread of its own: the blocking loop must not hold one of the thread pool's few threads.
+            Task.Factory.StartNew(() => Serve(listener), TaskCreationOptions.LongRunning);
         }
 
         public static void Stop()
