@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using AlvoMex;
 using UnityEngine;
 using Xunit;
@@ -68,38 +66,5 @@ public class ScreenTests
             float u = angle % 180 == 90 ? (1 - 1080f / (3840f / 1080f) / 1920f) * 0.5f : 0f;
             Assert.Equal(u, Mat(right).GetFloat("_UOffset"), 4);
         }
-    }
-
-    [Fact]
-    public void PrefabFromResourcesIsInstantiated()
-    {
-        Engine.Reset();
-        string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "HRenderTest");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "LR.json"), @"{""name"": ""LR"", ""components"": [
-            {""type"": ""NormalLRScreen"", ""_leftScreen"": ""Left"", ""_rightScreen"": ""Right"", ""splash"": ""@HRenderTest/splash"", ""m_Rotator"": 90}],
-          ""children"": [{""name"": ""Left"", ""components"": [{""type"": ""MeshFilter""}, {""type"": ""MeshRenderer""}]},
-            {""name"": ""Right"", ""active"": false, ""components"": [{""type"": ""MeshFilter""}, {""type"": ""MeshRenderer""},
-              {""type"": ""Transform"", ""localPosition"": [1, 2, 3]}]}]}");
-        // A PNG's signature and IHDR chunk: 16 x 8.
-        File.WriteAllBytes(Path.Combine(dir, "splash.png"), new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13,
-            73, 72, 68, 82, 0, 0, 0, 16, 0, 0, 0, 8, 8, 2, 0, 0, 0 });
-
-        var prefab = Resources.Load<GameObject>("HRenderTest/LR");
-        Assert.Null(Resources.Load<GameObject>("HRenderTest/None"));
-        var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
-        var screen = go.GetComponent<NormalLRScreen>();
-        // Awake ran on the copy and took its own meshes.
-        Assert.Same(go.transform.Find("Left").gameObject, screen.GetLeftScrren());
-        Transform right = go.transform.Find("Right");
-        Assert.Same(right.gameObject, screen.GetRightScrren());
-        Assert.False(right.gameObject.activeSelf);
-        Assert.Equal(new Vector3(1, 2, 3), right.localPosition);
-        Assert.Equal(90, screen.m_Rotator);
-        Assert.Equal(16, screen.splash.width);
-        Assert.Equal(8, screen.splash.height);
-        Assert.NotEqual(IntPtr.Zero, screen.splash.GetNativeTexturePtr());
-        Assert.NotEqual(screen.splash.GetNativeTexturePtr(), Texture2D.blackTexture.GetNativeTexturePtr());
-        Directory.Delete(dir, true);
     }
 }

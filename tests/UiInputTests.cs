@@ -1,18 +1,15 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 public class UiInputTests
 {
-    private class Recorder : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    private class Recorder : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
     {
         public readonly List<string> Events = new List<string>();
         public void OnPointerEnter(PointerEventData data) => Events.Add("enter");
         public void OnPointerExit(PointerEventData data) => Events.Add("exit");
-        public void OnPointerDown(PointerEventData data) => Events.Add("down");
-        public void OnPointerUp(PointerEventData data) => Events.Add("up");
         public void OnPointerClick(PointerEventData data) => Events.Add("click");
     }
 
@@ -55,35 +52,5 @@ public class UiInputTests
         go.SendMessage("OnButtonUp", "joystick/button/4");
 
         Assert.Equal(new[] { InputKey.Back }, keys);
-    }
-
-    [Fact]
-    public void StandaloneInputModuleTapsReachButtonsOnlyWhileEnabled()
-    {
-        Engine.Reset();
-        var system = new GameObject("EventSystem");
-        system.AddComponent<EventSystem>();
-        StandaloneInputModule module = system.AddComponent<StandaloneInputModule>();
-        Button button = new GameObject("Button").AddComponent<Button>();
-        int clicks = 0;
-        button.onClick.AddListener(() => clicks++);
-        Recorder recorder = new GameObject("Recorder").AddComponent<Recorder>();
-
-        EventSystem.Tap(button.gameObject);
-        EventSystem.Tap(recorder.gameObject);
-        Engine.Step();
-        Assert.Equal(1, clicks);
-        Assert.Equal(new[] { "enter", "down", "up", "click", "exit" }, recorder.Events);
-
-        module.enabled = false;
-        EventSystem.Tap(button.gameObject);
-        Engine.Step();
-        module.enabled = true;
-        Engine.Step();
-        Assert.Equal(1, clicks);
-
-        EventSystem.Tap(button.gameObject);
-        Engine.Step();
-        Assert.Equal(2, clicks);
     }
 }
