@@ -50,6 +50,7 @@ public static class Program
         {
             Console.WriteLine("start: " + TimeCap + " s passed without going back to the host");
         }
+        Engine.Quit();
         // Reports are posted in the background: the logger gets a moment to print the last ones.
         for (int count = -1; count != ReportLogger.Reports.Length;)
         {
@@ -230,6 +231,10 @@ public static class Program
             Texture texture = screen.TextureInstance;
             Console.WriteLine("video " + screen.name + (texture == null ? " no texture" : " " + texture.width + "x" + texture.height)
                 + " rotated " + screen.GetScreenRotator());
+        }
+        if (Mojing.SDK.VRModeEnabled)
+        {
+            Console.WriteLine("cursor overlay texture " + MojingSDK.OverlayTextureId + " size " + MojingSDK.OverlayWidth + " at " + MojingSDK.OverlayDistance);
         }
     }
 }

@@ -13,17 +13,12 @@ namespace com.storm.smart.play.utils
 {
     public static class PlayCheckUtil
     {
-        public static bool LibsChecked { get; private set; }
-        public static bool SupportLeftEye { get; private set; }
-
         public static void checkLibs(object activity, object listener)
         {
-            LibsChecked = true;
         }
 
         public static void setSupportLeftEye(bool support)
         {
-            SupportLeftEye = support;
         }
     }
 }
@@ -54,7 +49,6 @@ namespace com.storm.smart.play.call
 
         private static readonly string[] HardwareCodecs = { "avc1", "avc3", "hvc1", "hev1" };
         public readonly int Type;
-        public IntPtr Surface { get; private set; }
         private AndroidJavaProxy _listener;
         private readonly Queue<(string method, object[] args)> _events = new Queue<(string, object[])>();
         private Mp4Header _header;
@@ -290,7 +284,6 @@ namespace com.storm.smart.play.call
 
         public void setSurface(IntPtr surface)
         {
-            Surface = surface;
         }
 
         // Subtitles: embedded tracks are type 0 (listed only, not decoded), a side .srt file type 1.

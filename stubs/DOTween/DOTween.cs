@@ -11,7 +11,7 @@ namespace DG.Tweening
 
     public enum Ease { Linear, OutQuad, InOutSine }
 
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum LogBehaviour { ErrorsOnly }
 
     public abstract class Tween
     {

@@ -419,11 +419,6 @@ namespace UnityEngine
             _invokes.RemoveAll(i => i.Owner == owner && (methodName == null || i.MethodName == methodName));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return _invokes.Any(i => i.Owner == owner && i.MethodName == methodName);
-        }
-
         private static void RunInvokes()
         {
             foreach (Invocation invocation in _invokes.ToList())
@@ -506,20 +501,9 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-
-        public object Current { get { return null; } }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
     }
 
     public static class Debug
@@ -547,7 +531,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        WindowsEditor = 7,
         LinuxPlayer = 13,
         Android = 11
     }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Transform and RectTransform, with parent/child TRS math.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -17,13 +16,6 @@ namespace UnityEngine
         {
             get { return _parent; }
             set { SetParent(value, true); }
-        }
-
-        public int childCount { get { return _children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
         }
 
         public Vector3 localEulerAngles
@@ -136,11 +128,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent._children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent != null)
@@ -160,11 +147,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return new List<Transform>(_children).GetEnumerator();
-        }
-
         internal virtual void CopyFrom(Transform other)
         {
             localPosition = other.localPosition;
@@ -176,11 +158,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         /// <summary>

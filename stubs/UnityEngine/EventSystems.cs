@@ -22,10 +22,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void OnDestroy()
-        {
-        }
-
         public virtual bool IsActive()
         {
             return isActiveAndEnabled;
@@ -147,25 +143,12 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        private bool m_Used;
-
         public BaseEventData(EventSystem eventSystem)
         {
         }
 
-        public bool used
-        {
-            get { return m_Used; }
-        }
-
-        public void Use()
-        {
-            m_Used = true;
-        }
-
         public virtual void Reset()
         {
-            m_Used = false;
         }
     }
 

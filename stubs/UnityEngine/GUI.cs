@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         /// <summary>Host: what the last OnGUI pass drew, in drawing order.</summary>
         public static readonly List<string> Labels = new List<string>();
-        public static readonly List<string> Buttons = new List<string>();
-        public static readonly List<float> Sliders = new List<float>();
 
         private static string s_Pressed;
         private static string s_Pressing;
@@ -25,15 +23,12 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             Labels.Clear();
-            Buttons.Clear();
-            Sliders.Clear();
             s_Pressing = s_Pressed;
             s_Pressed = null;
         }
 
         public static bool Button(Rect position, string text)
         {
-            Buttons.Add(text);
             if (s_Pressing == null || s_Pressing != text)
             {
                 return false;
@@ -49,7 +44,6 @@ namespace UnityEngine
 
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
-            Sliders.Add(value);
             return value;
         }
     }

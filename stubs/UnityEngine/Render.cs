@@ -7,10 +7,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public class Texture : Object
@@ -95,15 +93,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] private Material m_Material;
-        [SerializeField] private bool m_Enabled = true;
         // Instance id of the renderer that owns m_Material as its own copy (a clone gets a new id).
         private int _materialOwner;
-
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public Material sharedMaterial
         {
@@ -151,11 +142,8 @@ namespace UnityEngine
     {
         internal Sprite(Texture2D texture)
         {
-            this.texture = texture;
             name = texture.name;
         }
-
-        public Texture2D texture { get; private set; }
     }
 
     public class AudioClip : Object

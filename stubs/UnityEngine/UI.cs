@@ -96,18 +96,13 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// value is clamped to [minValue, maxValue]; a change raises onValueChanged.
+    /// value is clamped to [minValue, maxValue].
     /// </summary>
     public class Slider : UIBehaviour
     {
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] protected float m_Value;
-        private readonly SliderEvent m_OnValueChanged = new SliderEvent();
 
         public float minValue
         {
@@ -127,23 +122,9 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public SliderEvent onValueChanged
+        protected virtual void Set(float input)
         {
-            get { return m_OnValueChanged; }
-        }
-
-        protected virtual void Set(float input, bool sendCallback = true)
-        {
-            float newValue = Mathf.Clamp(input, minValue, maxValue);
-            if (m_Value == newValue)
-            {
-                return;
-            }
-            m_Value = newValue;
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(newValue);
-            }
+            m_Value = Mathf.Clamp(input, minValue, maxValue);
         }
     }
 }

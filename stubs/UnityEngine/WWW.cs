@@ -20,11 +20,6 @@ namespace UnityEngine
             _fields.Add(WebUtility.UrlEncode(fieldName) + "=" + WebUtility.UrlEncode(value));
         }
 
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
         public byte[] data
         {
             get { return Encoding.UTF8.GetBytes(string.Join("&", _fields)); }
@@ -76,10 +71,8 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return _done; } }
         public string error { get { return _done ? _error : null; } }
         public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public override bool keepWaiting { get { return !_done; } }
 
         private async Task Send(byte[] postData, Dictionary<string, string> headers)
