@@ -26,6 +26,7 @@ public class UiInputTests
         Engine.Run(1.4f);
         Assert.Equal(new[] { "enter" }, target.Events);
         Assert.True(cursor.IsPointerOverGameObject(0));
+        int hover = MojingSDK.OverlayTextureId;
 
         Engine.Run(0.2f);
         Assert.Equal(new[] { "enter", "click" }, target.Events);
@@ -34,6 +35,14 @@ public class UiInputTests
         Engine.Run(2f);
         Assert.Equal(new[] { "enter", "click", "exit" }, target.Events);
         Assert.False(cursor.IsPointerOverGameObject(0));
+
+        // The overlay shows the hover cursor while something is gazed at, the normal one after, none when hidden.
+        Assert.NotEqual(0, hover);
+        Assert.NotEqual(0, MojingSDK.OverlayTextureId);
+        Assert.NotEqual(hover, MojingSDK.OverlayTextureId);
+        cursor.ShowCursor = false;
+        Engine.Step();
+        Assert.Equal(0, MojingSDK.OverlayTextureId);
     }
 
     [Fact]
