@@ -35,10 +35,6 @@ namespace com.storm.smart.play.call
         // type: 1 GPU, 2 CPU, 3 GPU+ (hardware decoding with the phone's encoder).
         public static PlayerWithoutSurface createPlayer(object activity, int type)
         {
-            if (type < 1 || type > 3)
-            {
-                throw new ArgumentException("unknown decoder type " + type);
-            }
             return new PlayerWithoutSurface(type);
         }
     }

@@ -445,12 +445,12 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    field.SetValue(to, CopyValue(field.GetValue(from), field.FieldType, map));
+                    field.SetValue(to, CopyValue(field.GetValue(from), map));
                 }
             }
         }
 
-        private static object CopyValue(object value, Type type, Dictionary<Object, Object> map)
+        private static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             Object unityObject = value as Object;
             if (!ReferenceEquals(unityObject, null))
@@ -458,17 +458,12 @@ namespace UnityEngine
                 Object mapped;
                 return map.TryGetValue(unityObject, out mapped) ? mapped : value;
             }
-            if (type.Namespace == "UnityEngine.Events" && value != null)
-            {
-                // Listeners added at run time are not part of a copy.
-                return Activator.CreateInstance(type);
-            }
             if (value is IList && value.GetType().IsGenericType)
             {
                 var list = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in (IList)value)
                 {
-                    list.Add(CopyValue(item, typeof(object), map));
+                    list.Add(CopyValue(item, map));
                 }
                 return list;
             }
@@ -477,7 +472,7 @@ namespace UnityEngine
                 var array = (Array)((Array)value).Clone();
                 for (int i = 0; i < array.Length; i++)
                 {
-                    array.SetValue(CopyValue(array.GetValue(i), typeof(object), map), i);
+                    array.SetValue(CopyValue(array.GetValue(i), map), i);
                 }
                 return array;
             }
