@@ -83,7 +83,11 @@ public static class Program
                 Engine.Run(Number(arg));
                 break;
             case "tap":
+                // A finger on the screen: Lean Touch sees it go down and up around the tap.
+                var finger = new LeanFinger();
+                LeanTouch.OnFingerDown?.Invoke(finger);
                 EventSystem.Tap(Find(arg));
+                LeanTouch.OnFingerUp?.Invoke(finger);
                 Engine.Step();
                 break;
             case "slide":

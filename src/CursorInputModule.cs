@@ -67,8 +67,8 @@ public class CursorInputModule : BaseInputModule
 
     public override void ActivateModule()
     {
-        // Process and Click use _pointerData without a null check, so they rely on this having
-        // run; DeactivateModule clears it again.
+        // Process uses _pointerData without a null check, so it relies on this having run;
+        // DeactivateModule clears it again.
         if (_pointerData == null)
         {
             _pointerData = new PointerEventData(eventSystem);
@@ -175,7 +175,7 @@ public class CursorInputModule : BaseInputModule
 
     public void Click()
     {
-        if (_pointerData.pointerEnter != null)
+        if (_pointerData != null && _pointerData.pointerEnter != null)
         {
             // Resetting the timer spaces repeated dwell clicks ClickTime apart, and stops a button
             // click from being followed by a dwell click.

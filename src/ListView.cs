@@ -86,8 +86,10 @@ public class ListView : OperatablePanel
             PageItem item = _pageItems.FirstOrDefault(p => comparer(p.Data,datas[i]));
             if (item != null)
             {
-                // Destroy only takes effect later in the frame, so the row is also dropped from
-                // _pageItems, which the height calculation uses.
+                // Destroy only takes effect later in the frame, so the row is taken out of the
+                // hierarchy, which ResetItems reads, and dropped from _pageItems, which the height
+                // calculation uses.
+                item.transform.SetParent(null);
                 Destroy(item.gameObject);
                 _pageItems.Remove(item);
             }

@@ -70,6 +70,7 @@ public class OnlineVideoSubController : VideoSubControllerBase
 	/// </summary>
 	private void CheckPlayStatus(){
 		if (CurrentPlayView.Parameters.Paused) {
+			_stuckStartTime = Time.time;
 			return;
 		}
 

@@ -145,7 +145,16 @@ public class PagePanel : OperatablePanel,IPagePanel
     }
     public void Focus(int index, bool checkSelect=false)
     {
-
+        // With checkSelect, focus moves only while the panel takes key input.
+        if (checkSelect && !Selected)
+        {
+            return;
+        }
+        if (FocusedItemIndex >= 0)
+        {
+            Items[FocusedItemIndex].LostFocus();
+        }
+        Items[index].GotFocus();
     }
     protected virtual void AnimateToNextPage()
     {

@@ -81,7 +81,10 @@ public class SsVideoPlayView : VideoPlayViewBase
             _fadeTime -= Time.deltaTime;
             if (_fadeTime <= 0)
             {
-                ToggleUi(null);
+                if (_fadeOut)
+                {
+                    ToggleUi(null);
+                }
                 StopFade();
             }
         }

@@ -120,7 +120,7 @@ public class VideoPlayViewBase : ViewBase
 
     public virtual void OnApplicationPause(bool paused)
     {
-        if (paused)
+        if (paused && !Parameters.Paused)
         {
             Pause();
         }
@@ -437,6 +437,7 @@ public class VideoPlayViewBase : ViewBase
     {
         for (int i = 0; i < _playModelPanel.Items.Count; i++)
         {
+            _playModelPanel.Items[i].LostFocus();
             // Focuses the item whose Id is the mode's integer value plus one.
             if (_playModelPanel.Items[i].Id == (int)Parameters.PlayMode + 1)
             {

@@ -138,8 +138,17 @@ public class ComponentTests
         first.OnPointerClick(null);
         Assert.Equal(0, panel.SelectedItemGlobalIndex);
 
-        // The second page leaves fewer than two pages of loaded data ahead: it asks for the rest.
-        panel.GotoNextPage();
+        // Focus moves within the page; with checkSelect only while the panel takes key input.
+        panel.Focus(1);
+        panel.Focus(4, true);
+        Assert.Equal(1, panel.FocusedItemIndex);
+        panel.Selected = true;
+        panel.Focus(4, true);
+        Assert.Equal((false, true, 4), (panel.Items[1].Focused, panel.Items[4].Focused, panel.FocusedItemIndex));
+
+        // Right on the page's last item: the second page leaves fewer than two pages of loaded data
+        // ahead, so it asks for the rest.
+        panel.OnRightButtonClick();
         Assert.Equal(1, requests);
         Engine.Run(0.6f);
         Assert.Equal("5=5,6=6,7=7,8=8,9=9", Shown(panel));
@@ -193,6 +202,7 @@ public class ComponentTests
 
         list.RemoveDatas(new List<object> { new Row(1, "?"), new Row(9, "?") }, sameId);
         Assert.Equal(240f, height());
+        Assert.Equal(3, list.Items.Count);
         Engine.Step();
         Assert.Equal("x,y,b", rows());
 

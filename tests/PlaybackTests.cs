@@ -195,7 +195,8 @@ public class PlaybackTests : IDisposable
     [Fact]
     public void PlayButtonPausesAndContinuesAndTheBackgroundPauses()
     {
-        Launch("file://" + Save("pause.mp4", Mp4(60, 640, 360)), "pause.mp4");
+        string path = Save("pause.mp4", Mp4(60, 640, 360));
+        Launch("file://" + path, "pause.mp4");
         Assert.True(Playing());
 
         Tap(_view.transform.Find("Down/Play"));
@@ -220,6 +221,13 @@ public class PlaybackTests : IDisposable
         Engine.Run(1);
         Assert.True(UnityIntentData.Resumed);
         Assert.Equal(at, Position);
+
+        // Paused, the background adds no play time: only the two played phases, each rounded up.
+        Engine.Run(5);
+        Engine.SendApplicationPause(true);
+        Engine.SendApplicationPause(false);
+        Tap(_view.transform.Find("Top/Back"));
+        Assert.Equal("3", Reported("7", path).Fields["vv_list_utime"]);
     }
 
     [Fact]
@@ -378,15 +386,20 @@ public class PlaybackTests : IDisposable
         // The server announces 10 MB but sends only the header: the decoder's clock can't move.
         string url = Serve("stall.mp4", Mp4(10, 1280, 720), 10_000_000);
         Launch(url, "stall.mp4", true);
-        float start = Time.time;
         Assert.True(Playing(3));
         Assert.False(Loading.activeSelf);
 
+        // Time paused is no stall: the rule counts from the last check while paused, up to 1 s
+        // before the resume.
+        Tap(_view.transform.Find("Down/Play"));
+        Engine.Run(45);
+        Tap(_view.transform.Find("Down/Play"));
+        float start = Time.time;
         Assert.True(Engine.RunUntil(() => Loading.activeSelf, 6));
-        Assert.InRange(Time.time - start, 3.2f, 4.5f);
+        Assert.InRange(Time.time - start, 2f, 4.5f);
         Assert.Null(MessageBox.Current);
-        Assert.True(Engine.RunUntil(() => MessageBox.Current != null, 40));
-        Assert.InRange(Time.time - start, 40.2f, 41.5f);
+        Assert.True(Engine.RunUntil(() => MessageBox.Current != null, 42));
+        Assert.InRange(Time.time - start, 39f, 41.5f);
         Assert.Equal("Network connection failed, please check your network.", MessageBox.Current.ContentLabel.text);
         Assert.True(_view.Parameters.Paused);
         Assert.Equal(0, Position);

@@ -85,11 +85,19 @@ public class StartTests
         Assert.False(view.TopCanvas.gameObject.activeSelf);
         Assert.Equal(0f, view.TopCanvas.alpha);
 
-        // A tap on the screen brings them back, and they fade again 3 s later.
+        // A tap on the screen brings them back, and they fade again 3 s after the finger is up.
         Program.Do("tap SingleScreen/UiRoot/NormalPlayView/Mask");
         Engine.Run(0.5f);
         Assert.True(view.DownCanvas.gameObject.activeSelf);
         Assert.Equal(1f, view.DownCanvas.alpha);
+        Engine.Run(3f);
+        Assert.False(view.DownCanvas.gameObject.activeSelf);
+
+        // Hidden by a tap, they stay hidden.
+        Program.Do("tap SingleScreen/UiRoot/NormalPlayView/Mask");
+        Program.Do("tap SingleScreen/UiRoot/NormalPlayView/Mask");
+        Engine.Run(4f);
+        Assert.False(view.DownCanvas.gameObject.activeSelf);
     }
 
     [Fact]

@@ -43,6 +43,11 @@ public class UiInputTests
         cursor.ShowCursor = false;
         Engine.Step();
         Assert.Equal(0, MojingSDK.OverlayTextureId);
+
+        // Switched off, as in the touch view, there is no gaze: the gamepad's OK clicks nothing.
+        cursor.enabled = false;
+        Engine.Step();
+        cursor.Click();
     }
 
     [Fact]

@@ -68,6 +68,8 @@ public class ViewTests
         {
             Tap(view, "Down/Mode");
             Assert.True(view.transform.Find("Modes").gameObject.activeSelf);
+            // Only the current mode shows its focused look.
+            Assert.Single(view.transform.Find("Modes").GetComponentsInChildren<OperatableItem>(), i => i.Focused);
             Tap(view, "Modes/" + item);
             Assert.IsType(screen, BFScreenManager.CurrentScreen);
             Assert.Equal(LocalizationManager.GetTermTranslation(term), Label(view, "Down/Mode/Label"));
