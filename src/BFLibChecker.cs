@@ -38,8 +38,6 @@ public class BFLibChecker
 #if UNITY_ANDROID            
         if (isFirstRun())
         {
-            saveFirstRun();
-
             string sourcePath = "/data/data/" + AlvoMex.AndroidUtility.getPackageName() + "/lib/";
 
             Directory.CreateDirectory("/data/data/" + AlvoMex.AndroidUtility.getPackageName() + "/libs/");
@@ -64,6 +62,7 @@ public class BFLibChecker
                 }
 
             }
+            saveFirstRun();
         }
 #endif
     }

@@ -154,7 +154,7 @@ public class CursorInputModule : BaseInputModule
             if (currentTransform == null || !currentTransform.IsChildOf(lastTransform))
             {
                 //this is the GameObject which we didn't receive OnExit message
-                ExecuteEvents.ExecuteHierarchy(lastTransform.gameObject, _pointerData, ExecuteEvents.pointerExitHandler);
+                ExecuteEvents.Execute(lastTransform.gameObject, _pointerData, ExecuteEvents.pointerExitHandler);
             }
 
             lastTransform = lastTransform.parent;

@@ -59,9 +59,7 @@ public class InputManager : MonoBehaviour
         JoystickController.ButtonDownAction = OnButtonDown;
         JoystickController.ButtonUpAction = OnButtonUp;
         JoystickController.LongPressAction = OnLongPress;
-        // Copies the delegate as it is at Start; handlers added to JoystickConnectionChangedAction
-        // later are not forwarded.
-        JoystickController.ConnectionChanged = JoystickConnectionChangedAction;
+        JoystickController.ConnectionChanged = OnConnectionChanged;
     }
 
     private void InitGesture()
@@ -99,6 +97,14 @@ public class InputManager : MonoBehaviour
         if (LongPressAction != null)
         {
             LongPressAction(key);
+        }
+    }
+
+    private void OnConnectionChanged(bool connected)
+    {
+        if (JoystickConnectionChangedAction != null)
+        {
+            JoystickConnectionChangedAction(connected);
         }
     }
 }

@@ -115,6 +115,8 @@ public class OnlineVideoSubController : VideoSubControllerBase
     {
         CurrentPlayView.Continue();
         _stuckStartTime = Time.time;
+        // Play may have started the check already; only one may run.
+        CancelInvoke("CheckPlayStatus");
         InvokeRepeating("CheckPlayStatus", 1f, 1f);
     }
 
@@ -159,8 +161,6 @@ public class OnlineVideoSubController : VideoSubControllerBase
 
     private void ShowMobileNetworkTip(bool isStarting)
     {
-        MessageBox.CloseCurrent();
-
         // Once mobile data is allowed no prompt is shown; during playback it simply keeps playing.
         if (Services.IntentDataService.IsMobileNetworkAllowed())
         {
@@ -170,6 +170,8 @@ public class OnlineVideoSubController : VideoSubControllerBase
             }
             return;
         }
+
+        MessageBox.CloseCurrent();
 
         if (!isStarting)
         {

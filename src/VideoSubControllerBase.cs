@@ -43,10 +43,14 @@ public abstract class VideoSubControllerBase : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        // Only the error and end callbacks are cleared here; the first-frame and seek callbacks
-        // stay pointed at this object.
-        BraneTroManager.Instance.OnErrorCallback = null;
-        BraneTroManager.Instance.OnEndCallBack = null;
+        // Cleared only while this controller still owns them; a later one may have taken them over.
+        if (BraneTroManager.Instance.OnEndCallBack == (System.Action)OnEnd)
+        {
+            BraneTroManager.Instance.OnVideoFirstFrameReadyCallBack = null;
+            BraneTroManager.Instance.OnErrorCallback = null;
+            BraneTroManager.Instance.OnEndCallBack = null;
+            BraneTroManager.Instance.OnSeekComplateCallBack = null;
+        }
     }
 
     /// <summary>
@@ -187,7 +191,7 @@ public abstract class VideoSubControllerBase : MonoBehaviour
 
             // Format is the text after the last dot, e.g. "a/b.mp4" gives "mp4"; a path with no
             // dot gives the whole path.
-            if (PlayArgs.Path.Contains("http://"))
+            if (PlayArgs.Path.Contains("http://") || PlayArgs.Path.Contains("https://"))
             {
                 formateParam = PlayArgs.Path.Substring(PlayArgs.Path.LastIndexOf('.') + 1, PlayArgs.Path.Length - PlayArgs.Path.LastIndexOf('.') - 1);
             }

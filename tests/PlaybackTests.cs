@@ -353,6 +353,10 @@ public class PlaybackTests : IDisposable
         Engine.Run(2);
         Assert.Null(MessageBox.Current);
         Assert.True(BraneTroManager.Instance.IsPlaying());
+        // Nor does it close a box the view shows meanwhile.
+        MessageBox prompt = _view.ShowPromptMessageBox("", "Hello", "OK");
+        Engine.Run(2);
+        Assert.Equal(prompt, MessageBox.Current);
     }
 
     [Fact]
@@ -417,5 +421,12 @@ public class PlaybackTests : IDisposable
         Assert.Equal(("stream", "none"), (Reported("2", "qstp://p2p.mp4").Fields["vv_list_frompage"], Reported("2", "qstp://p2p.mp4").Fields["vv_list_format"]));
         Assert.True(Engine.RunUntil(() => Label("Down/CurTime") == "00:00:02", 3));
         Assert.Equal("/00:00:40", Label("Down/TotalTime"));
+
+        // Another P2P path played through the SDK gets a P2P task of its own; stopped, none is active.
+        Save("p2p2.mp4", Mp4(30, 1280, 720));
+        BraneTroManager.Instance.Play(BraneTroType.GPU_PLAYER, "qstp://p2p2.mp4");
+        Assert.True(Engine.RunUntil(() => BraneTroManager.Instance.GetDuration() == 30000, 2));
+        IP2PServices.Instance.P2PStopPlay();
+        Assert.False(IP2PServices.Instance.P2PActive());
     }
 }

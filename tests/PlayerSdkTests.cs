@@ -33,6 +33,16 @@ public class PlayerSdkTests
     }
 
     [Fact]
+    public void ManagerPlacedInTheScenePlaysThroughAControllerUnderIt()
+    {
+        var manager = new GameObject("Player").AddComponent<BraneTroManager>();
+
+        BraneTroManager.Instance.Play(BraneTroType.CPU_PLAYER, "missing.mp4");
+
+        Assert.Equal(manager.transform, UnityEngine.Object.FindObjectOfType<BFCPUPlayer>().transform.parent);
+    }
+
+    [Fact]
     public void LaunchJsonBuildsPlayRequestAndMissingKeyThrows()
     {
         string json = "{\"key_video_url\":\"file:///sdcard/a%20b.mp4\",\"key_video_name\":\"a b.mp4\",\"key_video_position\":\"1500\","

@@ -66,5 +66,11 @@ public class UiInputTests
         go.SendMessage("OnButtonUp", "joystick/button/4");
 
         Assert.Equal(new[] { InputKey.Back }, keys);
+
+        // A handler added after Start still hears the pad connect.
+        var connected = new List<bool>();
+        input.JoystickConnectionChangedAction += connected.Add;
+        go.SendMessage("onDeviceAttached", "pad");
+        Assert.Equal(new[] { true }, connected);
     }
 }

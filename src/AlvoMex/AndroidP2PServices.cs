@@ -80,7 +80,7 @@ namespace AlvoMex {
             P2PTaskId = -1;
             if (_P2PServices != null) {
 				_P2PServices.Call("p2pStopPlay");
-                P2PTaskId = 1;
+                P2PState = 1;
             }
         }
 

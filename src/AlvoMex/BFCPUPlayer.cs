@@ -96,10 +96,10 @@ namespace AlvoMex
 
         public override void Play(string path, int startTime, bool rootDict = true, bool isAutoStart = true)
         {
-            // Cleared so RealStartPlay makes a new texture sized to this video.
-            _IsInitTexture = false;
             // Releases any earlier native player before a new one is made.
             Stop();
+            // Cleared so RealStartPlay makes a new texture sized to this video.
+            _IsInitTexture = false;
             base.Play(path, startTime, rootDict, isAutoStart);
 
             MoviePath = path;
@@ -148,6 +148,7 @@ namespace AlvoMex
                 else
                 {
                     Debug.Log(www.error);
+                    CurrentState = MEDIAPLAYER_STATE.ERROR;
                 }
 
                 www.Dispose();

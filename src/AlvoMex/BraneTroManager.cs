@@ -160,6 +160,13 @@ namespace AlvoMex
 				Stop ();
 			}
 
+			// Another P2P path needs a P2P task of its own.
+			if (_IsStartP2P && path != _CurrentMoviePath) {
+				IP2PServices.Instance.P2PStopPlay ();
+				IP2PServices.Instance.P2PUnInit ();
+				_IsStartP2P = false;
+			}
+
 			//Mark Current Player Type
 			CurrentPlayerType = playerType;
 			_CurrentMoviePath = path;
@@ -225,7 +232,7 @@ namespace AlvoMex
 			return new GameObject("BraneTroController"){
 				transform =
 				{
-					parent = _BraneTroManagerObj.transform,
+					parent = transform,
 					localPosition = Vector3.zero,
 					localRotation = Quaternion.identity,
 					localScale = Vector3.one

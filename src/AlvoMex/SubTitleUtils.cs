@@ -108,15 +108,16 @@ namespace AlvoMex {
 
         public void addSubtitlePlug(string moviePath)
         {
-            if (moviePath.Length <= 0 || moviePath.StartsWith("http://") || moviePath.StartsWith("qstp://") || moviePath.StartsWith("rstp://"))
-            {
-                return;
-            }
-            // Records where side files begin, but only the first time after a reset. If the list
-            // is still empty the value stays -1, and every index is then treated as a side file.
+            // Records where side files begin, but only the first time after a reset; streams have
+            // none, so their listed tracks all stay embedded. If the list is still empty the value
+            // stays -1, and every index is then treated as a side file.
             if (this.subtitlePlugIndex == -1 && this.subTitleList.Count > 0)
             {
                 this.subtitlePlugIndex = this.subTitleList.Count;
+            }
+            if (moviePath.Length <= 0 || moviePath.StartsWith("http://") || moviePath.StartsWith("qstp://") || moviePath.StartsWith("rstp://"))
+            {
+                return;
             }
             BraneTroCommon.Log("moviePath " + moviePath);
             FileInfo fileInfo = new FileInfo(moviePath);
