@@ -67,25 +67,25 @@ namespace AlvoMex {
                 }
                 // If the "Subtitle" key is missing or an item lacks a field, LitJson throws. The
                 // catch below logs it, and entries added before the failure stay in the list.
-                JsonData jsonData = json["Subtitle"];
+                JsonData tracks = json["Subtitle"];
                 BraneTroCommon.Log(param);
-                if (jsonData.IsArray)
+                if (tracks.IsArray)
                 {
-                    for (int i = 0; i < jsonData.Count; i++)
+                    for (int i = 0; i < tracks.Count; i++)
                     {
-                        JsonData jsonData2 = jsonData[i];
+                        JsonData track = tracks[i];
                         string name;
-                        string text = jsonData2["names"].ToString();
-                        string text2 = jsonData2["language"].ToString();
+                        string names = track["names"].ToString();
+                        string language = track["language"].ToString();
                         // The display name comes from "names", then "language", then the track's
                         // position. The path is always the "names" text, even when it is empty.
-                        if (text.Length > 0)
+                        if (names.Length > 0)
                         {
-                            name = text;
+                            name = names;
                         }
-                        else if (text2.Length > 0)
+                        else if (language.Length > 0)
                         {
-                            name = text2;
+                            name = language;
                         }
                         else
                         {
@@ -94,7 +94,7 @@ namespace AlvoMex {
                         SubTitleData data = new SubTitleData
                         {
                             name = name,
-                            path = text
+                            path = names
                         };
                         this.subTitleList.Add(data);
                     }
@@ -126,10 +126,10 @@ namespace AlvoMex {
             BraneTroCommon.Log(" rootName " + directoryName + "  fileName " + name);
             // Strips only the last extension. For example, "movie.mkv" becomes "movie"; a name
             // starting with "." is kept whole.
-            int num = name.LastIndexOf(".");
-            if (num > 0)
+            int extensionIndex = name.LastIndexOf(".");
+            if (extensionIndex > 0)
             {
-                name = name.Remove(num);
+                name = name.Remove(extensionIndex);
             }
             BraneTroCommon.Log("SubTitleUtils--- fileName:" + name + "---extensionName:" + directoryName);
             if (!fileInfo.Exists)
@@ -138,17 +138,17 @@ namespace AlvoMex {
                 return;
             }
             string[] files = Directory.GetFiles(directoryName);
-            foreach (string text in files)
+            foreach (string file in files)
             {
                 // This is a case-sensitive substring test on the full path. "movie" matches
                 // "movie.en.srt" but also "old_movie.srt", and every .srt matches if the directory
                 // path contains the name.
-                if (text.EndsWith(EXTENSION_SRT) && text.Contains(name))
+                if (file.EndsWith(EXTENSION_SRT) && file.Contains(name))
                 {
                     SubTitleData data = new SubTitleData
                     {
-                        name = text,
-                        path = text
+                        name = file,
+                        path = file
                     };
                     this.subTitleList.Add(data);
                 }
@@ -220,19 +220,19 @@ namespace AlvoMex {
             BraneTroCommon.Log("outside");
             // Type 0 selects an embedded track, and type 1 a side file loaded by path.
             stormPlayer.Call("setSubTitleType", new object[] { 1 });
-            bool flag = stormPlayer.Call<bool>("setSubTitleIndex", new object[]
+            bool isIndexSet = stormPlayer.Call<bool>("setSubTitleIndex", new object[]
 			{
 				stormPlayer.Call<int>("getSubTitlePlugList", new object[]
 				{
 					subTitleIndex
 				})
 			});
-            BraneTroCommon.Log("setSubTitleIndex " + flag);
-            bool flag2 = stormPlayer.Call<bool>("setSubTitleFilePath", new object[]
+            BraneTroCommon.Log("setSubTitleIndex " + isIndexSet);
+            bool isPathSet = stormPlayer.Call<bool>("setSubTitleFilePath", new object[]
 			{
 				subTitleData.path
 			});
-            BraneTroCommon.Log("setSubTitleFilePath " + flag2 + " subTitle " + subTitleData.path);
+            BraneTroCommon.Log("setSubTitleFilePath " + isPathSet + " subTitle " + subTitleData.path);
             stormPlayer.Call("setSubTitle", new object[] { true });
         }
 
