@@ -34,7 +34,7 @@ public class SuperPlayerManager : MonoBehaviour
 
         App.Instance.EventManager.RegisterHandler(EventNames.SwitchScreen.ToString(), (p) => { SwitchVrMode((bool)p.Data); });
         App.Instance.EventManager.RegisterHandler(EventNames.SetCamera.ToString(), OnSetCameraHandler);
-        App.Instance.EventManager.RegisterHandler("Play", OnPlayHandler);
+        App.Instance.EventManager.RegisterHandler(EventNames.Play.ToString(), OnPlayHandler);
         App.Instance.EventManager.RegisterHandler(EventNames.OnSSPlayViewDrag.ToString(), OnDragSSPlayView);
 
         Languages lanuage = PlayerData.Lanuage;

@@ -17,7 +17,7 @@ public class VideoController : ControllerBase
     {
 
         _screenSubController = new VideoScreenSubController();
-        App.Instance.EventManager.RegisterHandler("Play", HandlePlayEvent);
+        App.Instance.EventManager.RegisterHandler(EventNames.Play.ToString(), HandlePlayEvent);
 
         RegisterView((ViewNames.NormalPlayView).ToString());
         RegisterView((ViewNames.VrPanoPlayView).ToString());

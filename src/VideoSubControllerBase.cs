@@ -220,11 +220,11 @@ public abstract class VideoSubControllerBase : MonoBehaviour
         // Only the end report carries the play time field.
         if (_type == "7")
         {
-            Reporter.Report("govv", new string[] { "vv_list_frompage", sourceParam, "vv_list_movietype", modeParam, "vv_list_mode", modeTypeParam, "vv_list_format", formateParam, "vv_list_utime", _totalPlayTime.ToString(), "type", _type, "vv_list_url", CodingHelper.EncodeBase64(PlayArgs.Path) });
+            Reporter.Report(ReportConstants.ReportType_VV, new string[] { "vv_list_frompage", sourceParam, "vv_list_movietype", modeParam, "vv_list_mode", modeTypeParam, "vv_list_format", formateParam, "vv_list_utime", _totalPlayTime.ToString(), "type", _type, "vv_list_url", CodingHelper.EncodeBase64(PlayArgs.Path) });
         }
         else
         {
-            Reporter.Report("govv", new string[] { "vv_list_frompage", sourceParam, "vv_list_movietype", modeParam, "vv_list_mode", modeTypeParam, "vv_list_format", formateParam, "type", _type, "vv_list_url", CodingHelper.EncodeBase64(PlayArgs.Path) });
+            Reporter.Report(ReportConstants.ReportType_VV, new string[] { "vv_list_frompage", sourceParam, "vv_list_movietype", modeParam, "vv_list_mode", modeTypeParam, "vv_list_format", formateParam, "type", _type, "vv_list_url", CodingHelper.EncodeBase64(PlayArgs.Path) });
         }
     }
 }

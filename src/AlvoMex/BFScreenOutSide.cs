@@ -81,8 +81,8 @@ namespace AlvoMex
             // left mesh reads 0.5..1.
             if (_Is3D)
             {
-                string layerLeft = "layer_left";
-                string layerRight = "layer_right";
+                string layerLeft = BFScreenManager.LeftLayerName;
+                string layerRight = BFScreenManager.RightLayerName;
 
                 Vector2 texOffset = new Vector2(0.5f, 1f);
                 Vector2 uvOffset = new Vector2(0.0f, 0f);
@@ -105,8 +105,8 @@ namespace AlvoMex
             }
             else
             {
-                string layerLeft = "Default";
-                string layerRight = "Default";
+                string layerLeft = BFScreenManager.DefaultLayerName;
+                string layerRight = BFScreenManager.DefaultLayerName;
 
                 Vector2 texOffset = new Vector2(1f, 1f);
                 Vector2 uvOffset = new Vector2(0.0f, 0f);
