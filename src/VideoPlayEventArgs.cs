@@ -7,9 +7,9 @@ using LitJson;
 /// </summary>
 public class VideoPlayEventArgs : CustomEventArgs
 {
-    public const string EventNames = "Play";
+    public const string EventName = "Play";
 
-    public VideoPlayEventArgs(string videoName, string path, int startTime, bool isOnline, bool isPanorama) : base(EventNames)
+    public VideoPlayEventArgs(string videoName, string path, int startTime, bool isOnline, bool isPanorama) : base(EventName)
     {
         VideoName = videoName;
         Path = path;
@@ -22,7 +22,7 @@ public class VideoPlayEventArgs : CustomEventArgs
     /// All seven keys must be present and parse, or this throws; the language key holds the enum's
     /// integer value.
     /// </summary>
-    public VideoPlayEventArgs(string json) : base(EventNames)
+    public VideoPlayEventArgs(string json) : base(EventName)
     {
         JsonData jd = JsonMapper.ToObject(json);
         IDictionary dic = jd as IDictionary;
