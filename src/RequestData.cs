@@ -1,5 +1,4 @@
 using UnityEngine;
-using WWWURL =System.Action<RequestData,string>;
 
 /// <summary>
 /// Describes one web request; Url and UseCache are fixed at construction, and the other fields can
@@ -22,7 +21,7 @@ public class RequestData
     /// <summary>
     /// Request Callback 
     /// </summary>
-    public WWWURL Callback { get; set; }
+    public System.Action<RequestData, string> Callback { get; set; }
 
     /// <summary>
     /// number of retries on an unreliable network
