@@ -9,8 +9,7 @@ public class AndroidServiceBase
         if (UnityEngine.Application.platform == RuntimePlatform.Android)
         {
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            return jo;
+            return jc.GetStatic<AndroidJavaObject>("currentActivity");
         }
 
         return null;

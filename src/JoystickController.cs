@@ -119,8 +119,7 @@ public class JoystickController : MonoBehaviour {
     private string GetKeyCode(string currentBtn)
     {
         string[] strVector = currentBtn.Split('/');
-        int size = currentBtn.Split('/').Length;
-        return strVector[size-1];
+        return strVector[strVector.Length - 1];
     }
 
     /// <summary>

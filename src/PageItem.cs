@@ -73,7 +73,6 @@ public class PageItem : OperatableItem
     public override void GotFocus()
     {
         base.GotFocus();
-        Vector3 position = this.gameObject.transform.localPosition; 
 
         if (Texture)
         {

@@ -417,12 +417,10 @@ public class PageVerticalPanel : PagePanel
         if (AutoAlignment)
         {
             float itemH = ItemSize.y + ItemSpacing;
-            float initialPositon;
             // Counts only the rows the first page holds. With 3 items and a 370 step this gives
             // 555 - 185 = 370.
             float itemTotalheight = Math.Min(TotalItemCount, MaxPageItem) * itemH;
-            initialPositon = itemTotalheight / 2 - itemH / 2;
-            return initialPositon;
+            return itemTotalheight / 2 - itemH / 2;
         }
         Debug.Log("_initialPositon.y=" + _initialPositon.y);
         return _initialPositon.y;

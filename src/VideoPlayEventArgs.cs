@@ -1,5 +1,3 @@
-using System.Collections;
-
 using LitJson;
 
 /// <summary>
@@ -25,14 +23,13 @@ public class VideoPlayEventArgs : CustomEventArgs
     public VideoPlayEventArgs(string json) : base(EventName)
     {
         JsonData jd = JsonMapper.ToObject(json);
-        IDictionary dic = jd as IDictionary;
-        Path = dic["key_video_url"].ToString();
-        VideoName = dic["key_video_name"].ToString();
-        StartTime = int.Parse(dic["key_video_position"].ToString());
-        IsOnline = bool.Parse(dic["key_video_online"].ToString());
-        IsPanorama = bool.Parse(dic["key_video_ispanorama"].ToString());
-        IsOutsideLaunch = bool.Parse (dic ["key_isoutside"].ToString());
-        Language = (Languages)(int.Parse(dic["key_language"].ToString()));
+        Path = jd["key_video_url"].ToString();
+        VideoName = jd["key_video_name"].ToString();
+        StartTime = int.Parse(jd["key_video_position"].ToString());
+        IsOnline = bool.Parse(jd["key_video_online"].ToString());
+        IsPanorama = bool.Parse(jd["key_video_ispanorama"].ToString());
+        IsOutsideLaunch = bool.Parse (jd ["key_isoutside"].ToString());
+        Language = (Languages)(int.Parse(jd["key_language"].ToString()));
     }
 
     public string VideoName { get; private set; }

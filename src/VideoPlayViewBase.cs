@@ -392,8 +392,7 @@ public class VideoPlayViewBase : ViewBase
         string strM = nMinute < 10 ? "0" + nMinute : nMinute.ToString();
         string strS = nSecond < 10 ? "0" + nSecond : nSecond.ToString();
 
-        string strValue = strH + ":" + strM + ":" + strS;
-        return strValue;
+        return strH + ":" + strM + ":" + strS;
     }
 
     /// <summary>
@@ -417,20 +416,17 @@ public class VideoPlayViewBase : ViewBase
     /// </summary>
     public virtual MessageBox ShowPromptMessageBox(string title, string content, string okButton)
     {
-        MessageBox mb = MessageBox.ShowPromptMessage(title, content, okButton);
-        return mb;
+        return MessageBox.ShowPromptMessage(title, content, okButton);
     }
 
     public virtual MessageBox ShowConfirmMessageBox(string title, string content, string yesButton, string noButton)
     {
-        MessageBox mb = MessageBox.ShowConfirmMessage(title, content, yesButton, noButton);
-        return mb;
+        return MessageBox.ShowConfirmMessage(title, content, yesButton, noButton);
     }
 
     public virtual Message ShowmMessage(string content, Vector3 size, float showTime = 2.0f)
     {
-        Message mb = Message.Show(content, size, showTime);
-        return mb;
+        return Message.Show(content, size, showTime);
     }
 
     public virtual void SetplayModelPanelFocus()

@@ -40,7 +40,7 @@ public class VideoScreenSubController
                 break;
         }
         var screenPrefab = Resources.Load<GameObject>(string.Format("PlayerScreens/{0}", screenName));
-        _curScreen = (Object.Instantiate(screenPrefab) as GameObject).GetComponent<IBFScreen>();
+        _curScreen = Object.Instantiate(screenPrefab).GetComponent<IBFScreen>();
 
         // All screens but the cube are turned 180 degrees around z.
         if (playMode != PlayMode.Cube)

@@ -104,8 +104,7 @@ namespace AlvoMex {
             if (P2PTaskId < 0 || _P2PServices == null || P2PState <= 0) {
                 return 0;
             }
-			int retval = _P2PServices.Call<int>("p2pGetSpeed", P2PTaskId);
-            return retval;
+			return _P2PServices.Call<int>("p2pGetSpeed", P2PTaskId);
         }
 		// Update is called once per frame
 		void Update () {
