@@ -19,7 +19,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 6: from the host's launch JSON through SuperPlayerManager, VideoController and the decoder
+/// From the host's launch JSON through SuperPlayerManager, VideoController and the decoder
 /// stand-in, local, http:// and qstp:// videos play, pause, seek, end, fail and report to the logger.
 /// </summary>
 public class PlaybackTests : IDisposable
