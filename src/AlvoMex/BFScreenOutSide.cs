@@ -84,17 +84,17 @@ namespace AlvoMex
                 string layerLeft = BFScreenManager.LeftLayerName;
                 string layerRight = BFScreenManager.RightLayerName;
 
-                Vector2 texOffset = new Vector2(0.5f, 1f);
+                Vector2 texScale = new Vector2(0.5f, 1f);
                 Vector2 uvOffset = new Vector2(0.0f, 0f);
                 MeshRenderer r = m_RightMesh.gameObject.GetComponent<MeshRenderer>();
-                r.material.SetTextureScale("_MainTex", texOffset);
+                r.material.SetTextureScale("_MainTex", texScale);
                 r.material.SetTextureOffset("_MainTex", uvOffset);
                 r.material.SetFloat("_URight", 0.5f);
 
-                texOffset = new Vector2(0.5f, 1f);
+                texScale = new Vector2(0.5f, 1f);
                 uvOffset = new Vector2(0.5f, 0f);
                 r = m_LeftMesh.GetComponent<MeshRenderer>();
-                r.material.SetTextureScale("_MainTex", texOffset);
+                r.material.SetTextureScale("_MainTex", texScale);
                 r.material.SetTextureOffset("_MainTex", uvOffset);
 
                 // Separate layers let each eye's camera see only its own half.
@@ -108,15 +108,15 @@ namespace AlvoMex
                 string layerLeft = BFScreenManager.DefaultLayerName;
                 string layerRight = BFScreenManager.DefaultLayerName;
 
-                Vector2 texOffset = new Vector2(1f, 1f);
+                Vector2 texScale = new Vector2(1f, 1f);
                 Vector2 uvOffset = new Vector2(0.0f, 0f);
                 MeshRenderer r = m_RightMesh.gameObject.GetComponent<MeshRenderer>();
-                r.material.SetTextureScale("_MainTex", texOffset);
+                r.material.SetTextureScale("_MainTex", texScale);
                 r.material.SetTextureOffset("_MainTex", uvOffset);
                 r.material.SetFloat("_URight", 1f);
 
                 r = m_LeftMesh.gameObject.GetComponent<MeshRenderer>();
-                r.material.SetTextureScale("_MainTex", texOffset);
+                r.material.SetTextureScale("_MainTex", texScale);
                 r.material.SetTextureOffset("_MainTex", uvOffset);
                 r.material.SetFloat("_ULeft", 0f);
 

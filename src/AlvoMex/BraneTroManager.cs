@@ -407,10 +407,10 @@ namespace AlvoMex
 			_OperateStartTime = 0f;
 			_OperateProgress = 0;		
 
-			// Clamped to 0..duration in ms; this value is the duration, not the current position.
-			int iCurrentSeek = GetDuration ();
-			if (iSeek > iCurrentSeek) {
-				iSeek = iCurrentSeek;
+			// Clamped to 0..duration in ms.
+			int iDuration = GetDuration ();
+			if (iSeek > iDuration) {
+				iSeek = iDuration;
 			}
 			if (iSeek <= 0) {
 				iSeek = 0;
