@@ -140,17 +140,15 @@ public class DSPanoVideoPlayView : VideoPlayViewBase
     public override MessageBox ShowPromptMessageBox(string title, string content, string okButton)
     {
         var box = base.ShowPromptMessageBox(title, content, okButton);
-        RectTransform rt = box.GetComponent<RectTransform>();
         // Message boxes in this view are shrunk to one fifth of the base size.
-        rt.localScale = Vector3.one * 0.2f;
+        box.GetComponent<RectTransform>().localScale = Vector3.one * 0.2f;
         return box;
     }
 
     public override MessageBox ShowConfirmMessageBox(string title, string content, string yesButton, string noButton)
     {
         var box = base.ShowConfirmMessageBox(title, content, yesButton, noButton);
-        RectTransform rt = box.GetComponent<RectTransform>();
-        rt.localScale = Vector3.one * 0.2f;
+        box.GetComponent<RectTransform>().localScale = Vector3.one * 0.2f;
         return box;
     }
 }
